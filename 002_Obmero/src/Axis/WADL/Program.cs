@@ -1,0 +1,31 @@
+using System;
+
+namespace Axis.WADL
+{
+    internal class Program
+    {
+        static void Main(string[] args)
+        {
+            string fileName = "";
+            // With no arguments, only the about text is printed and no file is read.
+            if (args.Length <= 0)
+            {
+                Console.WriteLine(About.AboutWADL);
+                return;
+            }
+            else
+                fileName = ParseArgs(args);
+
+            // The argument is always taken as relative: it is joined to the current folder with a
+            // backslash, and only the first argument is used.
+            fileName = Environment.CurrentDirectory + @"\" + fileName;
+
+            FileProcessor processor = new FileProcessor(fileName);
+        }
+
+        private static string ParseArgs(string[] args)
+        {
+            return args[0];
+        }
+    }
+}
