@@ -685,4 +685,310 @@ namespace Sun.Wadl
             }
         }
     }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class doc
+    {
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class include
+    {
+
+        private string hrefField;
+
+        /// <remarks/>
+        [XmlAttributeAttribute(DataType="anyURI")]
+        public string href
+        {
+            get
+            {
+                return this.hrefField;
+            }
+            set
+            {
+                this.hrefField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class resources
+    {
+
+        private resource[] resourceField;
+
+        private string baseField;
+
+        /// <remarks/>
+        [XmlElementAttribute("resource")]
+        public resource[] resource
+        {
+            get
+            {
+                return this.resourceField;
+            }
+            set
+            {
+                this.resourceField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute(DataType="anyURI")]
+        public string @base
+        {
+            get
+            {
+                return this.baseField;
+            }
+            set
+            {
+                this.baseField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class resource_type
+    {
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class method
+    {
+
+        private request requestField;
+
+        private response[] responseField;
+
+        private string nameField;
+
+        private string idField;
+
+        /// <remarks/>
+        public request request
+        {
+            get
+            {
+                return this.requestField;
+            }
+            set
+            {
+                this.requestField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlElementAttribute("response")]
+        public response[] response
+        {
+            get
+            {
+                return this.responseField;
+            }
+            set
+            {
+                this.responseField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute(DataType="NMTOKEN")]
+        public string name
+        {
+            get
+            {
+                return this.nameField;
+            }
+            set
+            {
+                this.nameField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute(DataType="ID")]
+        public string id
+        {
+            get
+            {
+                return this.idField;
+            }
+            set
+            {
+                this.idField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class request
+    {
+
+        private param[] paramField;
+
+        private representation[] representationField;
+
+        /// <remarks/>
+        [XmlElementAttribute("param")]
+        public param[] param
+        {
+            get
+            {
+                return this.paramField;
+            }
+            set
+            {
+                this.paramField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlElementAttribute("representation")]
+        public representation[] representation
+        {
+            get
+            {
+                return this.representationField;
+            }
+            set
+            {
+                this.representationField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class response
+    {
+
+        private representation[] representationField;
+
+        private string statusField;
+
+        /// <remarks/>
+        [XmlElementAttribute("representation")]
+        public representation[] representation
+        {
+            get
+            {
+                return this.representationField;
+            }
+            set
+            {
+                this.representationField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string status
+        {
+            get
+            {
+                return this.statusField;
+            }
+            set
+            {
+                this.statusField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class representation
+    {
+
+        private string mediaTypeField;
+
+        private System.Xml.XmlQualifiedName elementField;
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public string mediaType
+        {
+            get
+            {
+                return this.mediaTypeField;
+            }
+            set
+            {
+                this.mediaTypeField = value;
+            }
+        }
+
+        /// <remarks/>
+        [XmlAttributeAttribute()]
+        public System.Xml.XmlQualifiedName element
+        {
+            get
+            {
+                return this.elementField;
+            }
+            set
+            {
+                this.elementField = value;
+            }
+        }
+    }
+
+    /// <remarks/>
+    [GeneratedCodeAttribute("xsd", "4.0.21006.1")]
+    [System.SerializableAttribute()]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlTypeAttribute(AnonymousType=true, Namespace="http://wadl.dev.java.net/2009/02")]
+    [XmlRootAttribute(Namespace="http://wadl.dev.java.net/2009/02", IsNullable=false)]
+    public class link
+    {
+    }
 }
