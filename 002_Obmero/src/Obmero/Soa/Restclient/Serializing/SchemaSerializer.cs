@@ -167,9 +167,9 @@ namespace Obmero.Soa.Restclient.Serializing
         {
             if (uri != null)
             {
-                // Upper-cased so paths that differ only by case map to the same key; this relies
-                // on a case-insensitive file system.
-                return Path.GetFullPath(uri.LocalPath).ToUpperInvariant();
+                // The real path, so the file is found on a case-sensitive file system too; only
+                // the cache and cycle keys are upper-cased.
+                return Path.GetFullPath(uri.LocalPath);
             }
 
             return null;
@@ -352,12 +352,12 @@ namespace Obmero.Soa.Restclient.Serializing
             var userSchemas = new XmlSchemas();
 
             // Get the fully qualified schema file path
-            string path = Path.GetFullPath(inputFileName).ToUpperInvariant();
+            string path = Path.GetFullPath(inputFileName);
 
             // Read the schema
             XmlSchema schema = ReadSchema(path);
-            // The URI is built from the upper-cased path, so the topUri key matches the
-            // upper-cased keys built in CollectIncludes.
+            // Compile upper-cases this URI for the topUri key, so it matches the upper-cased
+            // keys built in CollectIncludes.
             var location = new Uri(path);
 
             userSchemas.Add(schema, location);
