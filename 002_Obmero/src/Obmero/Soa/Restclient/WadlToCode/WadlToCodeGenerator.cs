@@ -324,11 +324,11 @@ namespace Obmero.Soa.Restclient.WadlToCode
             declaration.Members.Add(uriConstructor);
 
             List<Operation> operations = this.GetOperations().ToList();
-            bool isCollection = operations.Any(operation => IsItemPath(operation.Path, path));
+            List<Operation> itemOperations = operations.Where(operation => IsItemPath(operation.Path, path)).ToList();
             var id = new CodeParameterDeclarationExpression(typeof(string), "id");
             var item = new CodeParameterDeclarationExpression(type, "item");
 
-            foreach (string verb in operations.Where(operation => IsItemPath(operation.Path, path)).Select(operation => operation.Method.name).Distinct())
+            foreach (string verb in itemOperations.Select(operation => operation.Method.name).Distinct())
             {
                 switch (verb)
                 {
@@ -349,7 +349,7 @@ namespace Obmero.Soa.Restclient.WadlToCode
                 switch (verb)
                 {
                     case "GET":
-                        declaration.Members.Add(isCollection
+                        declaration.Members.Add(itemOperations.Count > 0
                             ? CreateClientMethod("GetItems", new CodeTypeReference("System.Collections.Generic.IDictionary", new CodeTypeReference(typeof(string)), type), "OnGetItems")
                             : CreateClientMethod("GetItem", type, "OnGetItem"));
                         break;
