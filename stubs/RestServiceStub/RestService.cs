@@ -6,7 +6,6 @@ namespace RestServiceStub
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
     using System.Linq;
     using System.Net;
     using System.Threading;
