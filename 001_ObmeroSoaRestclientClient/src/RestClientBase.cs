@@ -109,22 +109,23 @@ namespace Obmero.Soa.Restclient.Client
             ProcessPutContent(request, newItem);
             // GetResponse itself throws WebException for 4xx and 5xx replies, so the check below
             // only rejects other codes, such as 204 No Content.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
             T item;
 
-            if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                item = ProcessResponseContent(response);
-            }
-            else
-            {
-                throw new RestclientException("Request could not be finished for resource.")
+                if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
                 {
-                    RequestMethod = "POST",
-                    StatusCode = response.StatusCode,
-                    ResourceType = typeof(T)
-                };
+                    item = ProcessResponseContent(response);
+                }
+                else
+                {
+                    throw new RestclientException("Request could not be finished for resource.")
+                    {
+                        RequestMethod = "POST",
+                        StatusCode = response.StatusCode,
+                        ResourceType = typeof(T)
+                    };
+                }
             }
 
             return item;
@@ -153,17 +154,18 @@ namespace Obmero.Soa.Restclient.Client
             WebRequest request = CreateRequest("DELETE", id);
 
             // Only 200 counts as success here; a 202 or 204 reply raises RestclientException.
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-            ////regardless there must be a 200 Ok 
-            if (response.StatusCode != HttpStatusCode.OK)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                throw new RestclientException("Request could not be finished for resource.")
+                ////regardless there must be a 200 Ok 
+                if (response.StatusCode != HttpStatusCode.OK)
                 {
-                    RequestMethod = "DELETE",
-                    StatusCode = response.StatusCode,
-                    ResourceType = typeof(T)
-                };
+                    throw new RestclientException("Request could not be finished for resource.")
+                    {
+                        RequestMethod = "DELETE",
+                        StatusCode = response.StatusCode,
+                        ResourceType = typeof(T)
+                    };
+                }
             }
         }
 
@@ -194,22 +196,23 @@ namespace Obmero.Soa.Restclient.Client
         {
             WebRequest request = CreateRequest("GET", id);
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
             T item;
 
-            if (response.StatusCode == HttpStatusCode.OK)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                item = ProcessResponseContent(response);
-            }
-            else
-            {
-                throw new RestclientException("Request could not be finished for resource.")
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    RequestMethod = "GET",
-                    StatusCode = response.StatusCode,
-                    ResourceType = typeof(T)
-                };
+                    item = ProcessResponseContent(response);
+                }
+                else
+                {
+                    throw new RestclientException("Request could not be finished for resource.")
+                    {
+                        RequestMethod = "GET",
+                        StatusCode = response.StatusCode,
+                        ResourceType = typeof(T)
+                    };
+                }
             }
 
             return item;
@@ -226,22 +229,23 @@ namespace Obmero.Soa.Restclient.Client
         {
             WebRequest request = CreateRequest("GET");
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
             System.Collections.Generic.IDictionary<string, T> items;
 
-            if (response.StatusCode == HttpStatusCode.OK)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                items = ProcessResponseContentList(response);
-            }
-            else
-            {
-                throw new RestclientException("Request could not be finished for resource.")
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
-                    RequestMethod = "GET",
-                    StatusCode = response.StatusCode,
-                    ResourceType = typeof(T)
-                };
+                    items = ProcessResponseContentList(response);
+                }
+                else
+                {
+                    throw new RestclientException("Request could not be finished for resource.")
+                    {
+                        RequestMethod = "GET",
+                        StatusCode = response.StatusCode,
+                        ResourceType = typeof(T)
+                    };
+                }
             }
 
             return items;
@@ -284,22 +288,23 @@ namespace Obmero.Soa.Restclient.Client
 
             ProcessPutContent(request, newItem);
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
             T item;
 
-            if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                item = ProcessResponseContent(response);
-            }
-            else
-            {
-                throw new RestclientException("Request could not be finished for resource.")
+                if (response.StatusCode == HttpStatusCode.OK || response.StatusCode == HttpStatusCode.Created)
                 {
-                    RequestMethod = "PUT",
-                    StatusCode = response.StatusCode,
-                    ResourceType = typeof(T)
-                };
+                    item = ProcessResponseContent(response);
+                }
+                else
+                {
+                    throw new RestclientException("Request could not be finished for resource.")
+                    {
+                        RequestMethod = "PUT",
+                        StatusCode = response.StatusCode,
+                        ResourceType = typeof(T)
+                    };
+                }
             }
 
             return item;

@@ -91,6 +91,16 @@ namespace Obmero.Tests
             client.DeleteItem(id);
             Assert.Single(client.GetItems());
             Assert.Throws<WebException>(() => client.GetItem(id));
+
+            // Several deletes in a row: each reply must be closed, or the connections run out.
+            client.AddItem(new Order { Product = "Bun" });
+            client.AddItem(new Order { Product = "Jam" });
+            foreach (string key in client.GetItems().Keys)
+            {
+                client.DeleteItem(key);
+            }
+
+            Assert.Empty(client.GetItems());
         }
 
         [Fact]
