@@ -355,13 +355,13 @@ namespace Obmero.Soa.Restclient.Client
                     // The root element's name marks the wrapper, and the loop stops at its
                     // matching end tag. An empty wrapper written as <OrderList></OrderList> stops
                     // at once. <OrderList/> makes Read return false. Both give an empty
-                    // dictionary.
+                    // dictionary. MoveToContent skips the whitespace of an indented list.
                     transformResponse.MoveToContent();
                     string name = transformResponse.Name;
 
                     if (transformResponse.Read())
                     {
-                        bool isDone = transformResponse.NodeType == XmlNodeType.EndElement 
+                        bool isDone = transformResponse.MoveToContent() == XmlNodeType.EndElement 
                             && name == transformResponse.Name;
 
                         XmlSerializer serializer = new XmlSerializer(typeof(T));
@@ -373,13 +373,13 @@ namespace Obmero.Soa.Restclient.Client
                         while (!isDone)
                         {
                             // Deserialize consumes one whole item element and leaves the reader on
-                            // the next sibling or on the wrapper's end tag.
+                            // the node after it, whitespace included.
                             T item = (T)serializer.Deserialize(transformResponse);
                             // Each item needs its own id attribute. Without one, itemId still
                             // holds the previous id or null, and Add throws ArgumentException or
                             // ArgumentNullException. Duplicate ids also throw.
                             items.Add(itemId, item);
-                            isDone = transformResponse.NodeType == XmlNodeType.EndElement 
+                            isDone = transformResponse.MoveToContent() == XmlNodeType.EndElement 
                                 && name == transformResponse.Name;
                         }
 

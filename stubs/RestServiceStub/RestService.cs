@@ -124,7 +124,7 @@ namespace RestServiceStub
             if (reply != null)
             {
                 context.Response.ContentType = "application/xml";
-                using (XmlWriter writer = XmlWriter.Create(context.Response.OutputStream, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                using (XmlWriter writer = XmlWriter.Create(context.Response.OutputStream, new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true }))
                 {
                     reply.WriteTo(writer);
                 }
