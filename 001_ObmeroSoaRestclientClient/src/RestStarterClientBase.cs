@@ -147,7 +147,7 @@ namespace Obmero.Soa.Restclient.Client
                     Id = new Uri(
                         el.Element(XName.Get("EditLink")).Value).Segments.Last(),
                     Element = new XElement(XName.Get(typeof(T).Name), 
-                                el.Element(XName.Get("Item")).Descendants())
+                                el.Element(XName.Get("Item")).Elements())
                 };
             }
         }

@@ -6,6 +6,7 @@ namespace Obmero.Tests
     using System.Linq;
     using System.Net;
     using System.Threading.Tasks;
+    using System.Xml.Serialization;
 
     using Obmero.Soa.Restclient.Client;
     using Xunit;
@@ -15,6 +16,14 @@ namespace Obmero.Tests
         public string Product { get; set; }
 
         public int Quantity { get; set; }
+    }
+
+    public class Part
+    {
+        public string Name { get; set; }
+
+        [XmlElement("Part")]
+        public Part[] Parts { get; set; }
     }
 
     public class OrderClient : RestClientBase<Order>
@@ -34,13 +43,13 @@ namespace Obmero.Tests
         public void DeleteItem(string id) => this.OnDeleteItem(id);
     }
 
-    public class StarterOrderClient : RestStarterClientBase<Order>
+    public class StarterClient<T> : RestStarterClientBase<T> where T : class, new()
     {
-        public StarterOrderClient(Uri baseUri) : base(baseUri) { }
+        public StarterClient(Uri baseUri) : base(baseUri) { }
 
-        public IDictionary<string, Order> GetItems() => this.OnGetItems();
+        public IDictionary<string, T> GetItems() => this.OnGetItems();
 
-        public Order GetItem(string id) => this.OnGetItem(id);
+        public T GetItem(string id) => this.OnGetItem(id);
     }
 
     public sealed class StubService : IDisposable
@@ -110,9 +119,13 @@ namespace Obmero.Tests
             client.AddItem(new Order { Product = "Bun", Quantity = 4 });
             string id = client.GetItems().Keys.Single();
 
-            var starter = new StarterOrderClient(new Uri(StubService.Address + "starter/starter-items"));
+            var starter = new StarterClient<Order>(new Uri(StubService.Address + "starter/starter-items"));
             Assert.Equal(id, starter.GetItems().Keys.Single());
             Assert.Equal(4, starter.GetItem(id).Quantity);
+
+            new WebClient().UploadString(StubService.Address + "parts/car", "PUT", "<Part><Name>Car</Name><Part><Name>Wheel</Name><Part><Name>Bolt</Name></Part></Part></Part>");
+            Part car = new StarterClient<Part>(new Uri(StubService.Address + "starter/parts")).GetItem("car");
+            Assert.Equal("Bolt", car.Parts.Single().Parts.Single().Name);
         }
 
         [Fact]
