@@ -171,6 +171,7 @@ namespace Obmero.Tests
 
             Assert.Contains("Axis.WADL", Run(axis));
             Assert.Equal(string.Empty, Run(axis, "axis.xml"));
+            Assert.Equal(string.Empty, Run(axis, Path.GetFullPath("axis.xml")));
             Assert.IsType<FileNotFoundException>(Assert.Throws<TargetInvocationException>(() => Run(axis, "missing.xml")).InnerException);
         }
     }

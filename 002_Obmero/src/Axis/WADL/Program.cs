@@ -16,9 +16,9 @@ namespace Axis.WADL
             else
                 fileName = ParseArgs(args);
 
-            // The argument is always taken as relative: it is joined to the current folder with a
-            // backslash, and only the first argument is used.
-            fileName = Environment.CurrentDirectory + @"\" + fileName;
+            // A relative argument is joined to the current folder, an absolute one is kept; only the
+            // first argument is used.
+            fileName = System.IO.Path.Combine(Environment.CurrentDirectory, fileName);
 
             FileProcessor processor = new FileProcessor(fileName);
         }
