@@ -71,17 +71,21 @@ namespace Obmero.Soa.Restclient.Serializing
                 throw new FileNotFoundException("Schema file not found: " + location);
             }
 
-            // Giving the location as base URI lets relative references inside the schema resolve
-            // against the file. The reader and stream are never disposed.
-            var reader = new XmlTextReader(location, new StreamReader(location));
-            // With no resolver, XmlSchema.Read does not fetch imported or included documents;
-            // CollectIncludes loads included files explicitly instead.
-            reader.XmlResolver = null;
-
             var compilationResult = new SchemaCompilationResult();
-            // XmlSchema.Read reports problems through the callback rather than throwing, so
-            // HasErrors has to be checked afterwards.
-            XmlSchema schema = XmlSchema.Read(reader, compilationResult.ValidationCallbackWithErrorCode);
+            XmlSchema schema;
+
+            // Giving the location as base URI lets relative references inside the schema resolve
+            // against the file. Disposing the reader closes the stream too.
+            using (var reader = new XmlTextReader(location, new StreamReader(location)))
+            {
+                // With no resolver, XmlSchema.Read does not fetch imported or included documents;
+                // CollectIncludes loads included files explicitly instead.
+                reader.XmlResolver = null;
+
+                // XmlSchema.Read reports problems through the callback rather than throwing, so
+                // HasErrors has to be checked afterwards.
+                schema = XmlSchema.Read(reader, compilationResult.ValidationCallbackWithErrorCode);
+            }
 
             if (compilationResult.HasErrors)
             {
@@ -220,14 +224,14 @@ namespace Obmero.Soa.Restclient.Serializing
                                 string uri = schemaLocationUri.ToString().ToUpperInvariant();
 
                                 // An include pointing back to the root schema gets an empty schema
-                                // in the root's namespace so recursion stops. The break also
-                                // leaves any later includes of this schema unprocessed.
+                                // in the root's namespace so recursion stops; later includes of
+                                // this schema are still processed.
                                 if (topUri == uri)
                                 {
                                     includedSchema.Schema = new XmlSchema();
                                     includedSchema.Schema.TargetNamespace = schema.TargetNamespace;
                                     includedSchema.SchemaLocation = null;
-                                    break;
+                                    continue;
                                 }
 
                                 // Each file is read once; its includes are collected right after
