@@ -20,7 +20,7 @@ namespace Axis.WADL
             // first argument is used.
             fileName = System.IO.Path.Combine(Environment.CurrentDirectory, fileName);
 
-            FileProcessor processor = new FileProcessor(fileName);
+            new FileProcessor(fileName);
         }
 
         private static string ParseArgs(string[] args)

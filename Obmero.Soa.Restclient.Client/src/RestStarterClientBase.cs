@@ -120,10 +120,9 @@ namespace Obmero.Soa.Restclient.Client
 
             modifiedResponse.Position = 0;
 
-            XmlReader reader2 = XmlReader.Create(
+            return XmlReader.Create(
                  modifiedResponse,
                  new XmlReaderSettings { CloseInput = true, ConformanceLevel = ConformanceLevel.Fragment });
-            return reader2;
         }
 
         private class ItemElement

@@ -1,7 +1,5 @@
 namespace Obmero.Soa.Restclient.WadlToCode
 {
-    #region Using
-    #endregion Using
     /// <summary>
     /// Selects which kind of client code file the generator writes.
     /// </summary>
