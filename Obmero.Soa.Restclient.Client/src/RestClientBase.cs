@@ -310,20 +310,20 @@ namespace Obmero.Soa.Restclient.Client
             return item;
         }
 
-        private WebRequest CreateRequest(string type, string id)
+        private WebRequest CreateRequest(string method, string id)
         {
             string idSegment = string.IsNullOrEmpty(id) ? string.Empty : "/" + id;
 
             WebRequest request = WebRequest.Create(this.baseUri + idSegment);
-            request.Method = type;
+            request.Method = method;
             // The XML content type is set for every method, GET and DELETE included.
             request.ContentType = "application/xml";
             return request;
         }
 
-        private WebRequest CreateRequest(string type)
+        private WebRequest CreateRequest(string method)
         {
-            return CreateRequest(type, null);
+            return CreateRequest(method, null);
         }
 
         private T ProcessResponseContent(HttpWebResponse response)
