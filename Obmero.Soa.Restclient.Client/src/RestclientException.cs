@@ -14,7 +14,7 @@ namespace Obmero.Soa.Restclient.Client
 
         public RestclientException(string message, Exception inner) : base(message, inner) { }
 
-        protected RestclientException(SerializationInfo info, StreamingContext context):base(info, context) { }
+        private RestclientException(SerializationInfo info, StreamingContext context):base(info, context) { }
 
         public string RequestMethod
         {
